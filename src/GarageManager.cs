@@ -355,14 +355,9 @@ public class GarageManager : MonoBehaviour {
 			curVehProp.vehMaterial.mainTexture = curVehProp.vehTextures[currentColorId-1];
 		}
 		
-		// Rebuilds the whole colour array from the prefabs' colorId, then overwrites only the
-		// current vehicle, so other vehicles' saved colours are replaced by their prefab defaults.
-		int[] curColors = new int[PlayerVehicles.Length];
-		
-		for(int i = 0; i < PlayerVehicles.Length; i++)
-		{
-			curColors[i] = PlayerVehicles[i].GetComponent<MyVehicleProp>().colorId;
-		}
+		// Starts from the saved colour array and overwrites only the current vehicle, so other
+		// vehicles keep their saved colours.
+		int[] curColors = PlayerPrefsX.GetIntArray(GameData.PREFS_VEH_COLOR);
 		
 		curColors[currentVehId-1] = currentColorId;
 		PlayerPrefsX.SetIntArray(GameData.PREFS_VEH_COLOR, curColors);
@@ -382,12 +377,7 @@ public class GarageManager : MonoBehaviour {
 			curVehProp.vehMaterial.mainTexture = curVehProp.vehTextures[currentColorId-1];
 		}
 		
-		int[] curColors = new int[PlayerVehicles.Length];
-		
-		for(int i = 0; i < PlayerVehicles.Length; i++)
-		{
-			curColors[i] = PlayerVehicles[i].GetComponent<MyVehicleProp>().colorId;
-		}
+		int[] curColors = PlayerPrefsX.GetIntArray(GameData.PREFS_VEH_COLOR);
 		
 		curColors[currentVehId-1] = currentColorId;
 		PlayerPrefsX.SetIntArray(GameData.PREFS_VEH_COLOR, curColors);		
