@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 // The engine stand-in's state is static, so the tests run one at a time.
@@ -8,10 +9,11 @@ using Xunit;
 /// <summary>Plays the example program as a player types it.</summary>
 static class Play
 {
-	/// <summary>A fresh start of the program, then the commands; returns what was printed.</summary>
+	/// <summary>A fresh start of the program with seed 1, then the commands; returns what was printed.</summary>
 	internal static string Fresh(params string[] commands)
 	{
 		Host.Boot();
+		Host.Command("seed 1");
 		return Commands(commands);
 	}
 
@@ -24,6 +26,17 @@ static class Play
 	internal static string Screen()
 	{
 		return Printed(Host.Show);
+	}
+
+	internal static GameObject Player()
+	{
+		return GameObject.FindGameObjectWithTag("Player");
+	}
+
+	/// <summary>Places a copy of a prefab in the scene, as a spawner would.</summary>
+	internal static GameObject Spawn(GameObject prefab, float x, float y, float z, float turn = 0)
+	{
+		return (GameObject)UnityEngine.Object.Instantiate(prefab, new Vector3(x, y, z), Quaternion.Euler(0, turn, 0));
 	}
 
 	internal static string Printed(Action action)
