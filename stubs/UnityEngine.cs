@@ -32,11 +32,8 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static void Destroy(Object obj)
-		{
-			if (obj is Component c && !(obj is Transform)) { c.gameObject.components.Remove(c); c.destroyed = true; }
-			else if (obj is GameObject g) Engine.Remove(g, true);
-		}
+		/// <summary>Takes a game object and its children out of the scene at once.</summary>
+		public static void Destroy(Object obj) { Engine.Remove((GameObject)obj, true); }
 
 		public static void DontDestroyOnLoad(Object obj)
 		{
@@ -282,7 +279,7 @@ namespace UnityEngine
 			{
 				o.destroyed = true;
 				foreach (Component c in o.components) c.destroyed = true;
-				if (o.transform.parent != null && o.transform.parent.gameObject) o.transform.parent = null;
+				if (o.transform.parent != null) o.transform.parent = null;
 			}
 			foreach (Transform child in o.transform.children.ToList()) Remove(child.gameObject, destroy);
 		}
@@ -544,11 +541,10 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip oneShot) { Console.WriteLine("sound: " + oneShot.name); }
 	}
 
+	/// <summary>Nothing is drawn, so there is nothing to animate.</summary>
 	public class Animation : Behaviour
 	{
-		/// <summary>The clip last faded to.</summary>
-		public string playing;
-		public void CrossFade(string animation) { playing = animation; }
+		public void CrossFade(string animation) { }
 	}
 
 	public class Texture : Object { }
