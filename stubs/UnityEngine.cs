@@ -212,7 +212,9 @@ namespace UnityEngine
 			frame++;
 			Time.deltaTime = seconds * Time.timeScale;
 			clock += Time.deltaTime;
-			for (List<MonoBehaviour> fresh = Running().Where(b => !b.started).ToList(); fresh.Count > 0; fresh = Running().Where(b => !b.started).ToList())
+			// Behaviours made by a Start start in the same frame.
+			List<MonoBehaviour> fresh;
+			while ((fresh = Running().Where(b => !b.started).ToList()).Count > 0)
 			{
 				foreach (MonoBehaviour b in fresh) { b.started = true; Send(b, "Start"); }
 			}
