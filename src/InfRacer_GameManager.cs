@@ -135,7 +135,7 @@ public class InfRacer_GameManager : MonoBehaviour
 
 		RoadChunks[0].transform.position = initRoadPos;
 		// The prefab is "MyCar" plus VehId, e.g. "MyCar2", and must sit under a Resources folder.
-		playerVeh = Instantiate (Resources.Load ("MyCar"+VehId), initPos, initRot) as Transform;
+		playerVeh = (Instantiate (Resources.Load ("MyCar"+VehId), initPos, initRot) as GameObject).transform;
 	}
 
 	/// <summary>

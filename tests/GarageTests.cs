@@ -107,6 +107,8 @@ public class GarageTests
 
 		Assert.Contains("player MyCar1(Clone) x 0.00 health 3 colour car1_green", Play.Screen());
 		Assert.Equal(new[] { 3, 1, 2 }, PlayerPrefsX.GetIntArray(GameData.PREFS_VEH_COLOR));
+		Play.Commands("cprev");
+		Assert.Equal(new[] { 2, 1, 2 }, PlayerPrefsX.GetIntArray(GameData.PREFS_VEH_COLOR));
 	}
 
 	[Fact]
