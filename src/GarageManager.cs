@@ -332,9 +332,9 @@ public class GarageManager : MonoBehaviour {
 			WepSelectButton.SetActive(true);
 			WepPanelUnlock.SetActive(false);
 			
-			bool[] curVehUnlockedState = PlayerPrefsX.GetBoolArray(GameData.PREFS_WEP_UNLOCKEDSTATUS);
-			curVehUnlockedState[currentWeaponId-1] = true;
-			PlayerPrefsX.SetBoolArray(GameData.PREFS_WEP_UNLOCKEDSTATUS, curVehUnlockedState);
+			bool[] curWeaponUnlockedState = PlayerPrefsX.GetBoolArray(GameData.PREFS_WEP_UNLOCKEDSTATUS);
+			curWeaponUnlockedState[currentWeaponId-1] = true;
+			PlayerPrefsX.SetBoolArray(GameData.PREFS_WEP_UNLOCKEDSTATUS, curWeaponUnlockedState);
 			 
 			
 			
