@@ -326,11 +326,10 @@ public class InfRacer_GameManager : MonoBehaviour
 	void AddTrafficObjects(float zPos)
 	{
 		int cnt = 0;
-		bool isOccupiedAlready = false;
 		for (int i = 0; i < LanePoints.Length; i++) 
 		{
 
-			bool isTurnON = (Random.Range (0, 2) == 1) ? true : false;
+			bool isTurnON = Random.Range (0, 2) == 1;
 
 			if (isTurnON) 
 			{
@@ -340,7 +339,7 @@ public class InfRacer_GameManager : MonoBehaviour
 					// This staggers z by -3.5 to 21.5 so vehicles in a row don't line up.
 					float zPadding = -3.5f + Random.Range(0.0f,25.0f);
 					int vIdx = Random.Range(0, TrafficVehs.Length);
-					GameObject trafficVeh = Instantiate (TrafficVehs[vIdx], new Vector3 (LanePoints [i], TrafficVehs[vIdx].transform.position.y, zPos+zPadding), Quaternion.identity) as GameObject;
+					Instantiate (TrafficVehs[vIdx], new Vector3 (LanePoints [i], TrafficVehs[vIdx].transform.position.y, zPos+zPadding), Quaternion.identity);
 				}
 			}
 		}
@@ -436,7 +435,7 @@ public class InfRacer_GameManager : MonoBehaviour
 		if (GoogleGPGS.Instance ().IsUserLoggedIn ()) 
 		{
 			// The stored int is widened to long for SubmitScore.
-			long hscore = (long)PlayerPrefs.GetInt ("PREFS_PLAYER_HISCORE", 0);
+			long hscore = PlayerPrefs.GetInt ("PREFS_PLAYER_HISCORE", 0);
 			GoogleGPGS.Instance ().SubmitScore ("YOUR_LEADERBOARD_ID", hscore);
 		}
 	}

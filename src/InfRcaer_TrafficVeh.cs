@@ -46,7 +46,7 @@ public class InfRcaer_TrafficVeh : MonoBehaviour
 		{
 			health = 2;
 		}
-		else if ((currentWeaponId == 3))
+		else if (currentWeaponId == 3)
 		{
 			health = 2;
 		}
